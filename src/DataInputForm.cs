@@ -101,12 +101,14 @@ namespace SkylineXLGIS
 			{
 				textSkylineXL.Text = fileDialog.FileName;
 			}
+			fileDialog.Dispose();
 		}
 
 		private void buttonAbout_Click(object sender, EventArgs e)
 		{
 			AboutSkylineXLGIS about = new AboutSkylineXLGIS();
 			about.ShowDialog();
+			about.Dispose();
 		}
 
 		private void btn_SaveTo_Click(object sender, EventArgs e)
@@ -120,6 +122,7 @@ namespace SkylineXLGIS
 				p_folder = folderDialog.SelectedPath;
 				textSaveTo.Text = p_folder;
 			}
+			folderDialog.Dispose();
 
 
 		}

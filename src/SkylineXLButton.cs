@@ -169,8 +169,10 @@ namespace SkylineXLGIS
             ISpatialReference3 sr = gds.SpatialReference as ISpatialReference3;
 
             // Requires a projected coordinate system; with a geographic one the cast gives null
-            // and reading CoordinateUnit fails.
+            // and the analysis stops with a message.
             IProjectedCoordinateSystem5 pcs = sr as IProjectedCoordinateSystem5;
+            if (pcs == null)
+                throw new Exception("The profile layer is not in a projected coordinate system. Reproject the data layers to one.");
             ILinearUnit lunit = pcs.CoordinateUnit;
             // Only the ConversionFactor below is used; a factor of exactly 1 is taken as meters
             // and any other value as feet.
@@ -391,17 +393,16 @@ namespace SkylineXLGIS
                 if(slopebreak > 1)
                     throw new Exception("Unable to use slope breaks to get below 50 points.  Use fixed distance.");
 
-                // Each recursion widens the break threshold by 0.1 until no more than 50 points
+                // Each recursion widens the break threshold by 0.1 until fewer than 50 points
                 // remain; the check above stops this once the threshold passes 1.
-                if (list.Count > 50) //Too many points, up the slope factor and recursively call  
+                if (list.Count >= 50) //Too many points, up the slope factor and recursively call  
                 {
                     slopebreak += .1;
                     return SlopeBreakTerrainPoints(points, slopebreak, out startht);
                 }
-                // Too few points narrows the threshold instead; because a narrower threshold can
-                // then give too many points, the two branches may alternate between the same two
-                // thresholds.
-                if (list.Count <= 3 && slopebreak > 0) //Too few points, decrease the slope factor and recursively call
+                // Too few points narrows the threshold instead, but only while keeping every sample
+                // gives fewer than 50 points, so it never returns to a threshold that gave too many.
+                if (list.Count <= 3 && slopebreak > 0 && points.Count <= 50) //Too few points, decrease the slope factor and recursively call
                 {
                     slopebreak -= .1;
                     return SlopeBreakTerrainPoints(points, slopebreak, out startht);

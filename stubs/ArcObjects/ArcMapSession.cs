@@ -96,6 +96,13 @@ namespace ArcMapStandIn
         public ILinearUnit CoordinateUnit { get; private set; }
     }
 
+    // Angles, not lengths: its unit is no ILinearUnit.
+    public class GeographicCoordinateSystem : ISpatialReference3
+    {
+        public GeographicCoordinateSystem(string name) { Name = name; }
+        public string Name { get; private set; }
+    }
+
     public class Feature : IFeature
     {
         public Feature(int oid, object shape) { OID = oid; Shape = shape; }
