@@ -154,8 +154,8 @@ namespace SkylineXLGIS
         }
         private double RasterResolution()
         {
-            IRasterProps intelRaster = p_terrainRaster as IRasterProps;
-            IPnt pnt = intelRaster.MeanCellSize();
+            IRasterProps rasterProps = p_terrainRaster as IRasterProps;
+            IPnt pnt = rasterProps.MeanCellSize();
             // Cells smaller than 5 map units are treated as 5, which caps how many points a long
             // line produces.
             if (pnt.X < 5)
@@ -277,13 +277,13 @@ namespace SkylineXLGIS
             double step = (RasterResolution() / profile.Length);
 
             points.Add(profile.FromPoint); //Get start point
-            double replace = step;
-            while (replace < 1)
+            double fraction = step;
+            while (fraction < 1)
             {
                 IPoint newPoint = new PointClass();
-                profile.QueryPoint(esriSegmentExtension.esriNoExtension, replace, true, newPoint);
+                profile.QueryPoint(esriSegmentExtension.esriNoExtension, fraction, true, newPoint);
                 points.Add(newPoint);
-                replace += step;
+                fraction += step;
             }
             return points;
         }
