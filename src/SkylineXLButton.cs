@@ -305,16 +305,16 @@ namespace SkylineXLGIS
                 
                 //Set up the point array
                 List<TerrainPoint> list = new List<TerrainPoint>();
-                IPoint point1 = points[0];
-                TerrainPoint point2 = new TerrainPoint();
-                point2.Slope = 0;
-                point2.SlopeDistance = 0;
-                point2.X = point1.X;
-                point2.Y = point1.Y;
-                double elevation = RasterValue(point1);
+                IPoint startPoint = points[0];
+                TerrainPoint prevTP = new TerrainPoint();
+                prevTP.Slope = 0;
+                prevTP.SlopeDistance = 0;
+                prevTP.X = startPoint.X;
+                prevTP.Y = startPoint.Y;
+                double elevation = RasterValue(startPoint);
                 startht = elevation;
-                point2.Elevation = startht;
-                TerrainPoint point3 = new TerrainPoint();
+                prevTP.Elevation = startht;
+                TerrainPoint newTP = new TerrainPoint();
 
                 // Starts at index skip and steps by skip, so intermediate samples are every
                 // skip-th point; the loop stops one short of the end so the final point is always
@@ -323,13 +323,13 @@ namespace SkylineXLGIS
                 {
                     IPoint ptNew = points[ptNumber];
                     double elvNew = RasterValue(ptNew);
-                    point3 = new TerrainPoint(ptNew, elvNew, point2, p_linearFactor, ptNumber);
-                    list.Add(point3);
-                    point2 = point3;
+                    newTP = new TerrainPoint(ptNew, elvNew, prevTP, p_linearFactor, ptNumber);
+                    list.Add(newTP);
+                    prevTP = newTP;
                 }
                 IPoint lastPoint = points[points.Count - 1];
-                point3 = new TerrainPoint(lastPoint, RasterValue(lastPoint), point2, p_linearFactor, points.Count - 1);
-                list.Add(point3);
+                newTP = new TerrainPoint(lastPoint, RasterValue(lastPoint), prevTP, p_linearFactor, points.Count - 1);
+                list.Add(newTP);
                 return list;
             }
             catch(Exception e)
@@ -345,49 +345,49 @@ namespace SkylineXLGIS
 
                 //Set up the point array
                 List<TerrainPoint> list = new List<TerrainPoint>();
-                IPoint point1 = points[0];
-                TerrainPoint point2 = new TerrainPoint();
-                point2.Slope = 0;
-                point2.SlopeDistance = 0;
-                point2.X = point1.X;
-                point2.Y = point1.Y;
-                double elevation = RasterValue(point1);
+                IPoint pPoint = points[0];
+                TerrainPoint prevTP = new TerrainPoint();
+                prevTP.Slope = 0;
+                prevTP.SlopeDistance = 0;
+                prevTP.X = pPoint.X;
+                prevTP.Y = pPoint.Y;
+                double elevation = RasterValue(pPoint);
                 startht = elevation;
-                point2.Elevation = startht;
-                TerrainPoint point3 = new TerrainPoint();
+                prevTP.Elevation = startht;
+                TerrainPoint newTP = new TerrainPoint();
 
                 for (int ptNumber = 1; ptNumber < points.Count - 1; ptNumber++) //Subtract 1 on the high end so we don't get the last point
                 {
                     //Analyze current point for slope breaks    
                     IPoint cPoint = points[ptNumber];
                     IPoint nPoint = points[ptNumber + 1];
-                    point1 = points[ptNumber - 1];
+                    pPoint = points[ptNumber - 1];
 
-                    double pElevation = RasterValue(point1);
+                    double pElevation = RasterValue(pPoint);
                     double nElevation = RasterValue(nPoint);
                     double cElevation = RasterValue(cPoint);
 
                     // Measured from the last kept point, not the previous sample, so it grows
                     // across skipped samples.
-                    double cSlopeDistance = Math.Sqrt(Math.Pow(cPoint.X - point2.X, 2) + Math.Pow(cPoint.Y - point2.Y, 2)) * p_linearFactor; //convert to output units
+                    double cSlopeDistance = Math.Sqrt(Math.Pow(cPoint.X - prevTP.X, 2) + Math.Pow(cPoint.Y - prevTP.Y, 2)) * p_linearFactor; //convert to output units
                     // Slopes use horizontal distance times the linear factor, so slope is
                     // elevation change per output unit of distance; elevations come from
                     // RasterValue and are already in output units.
-                    double preSlope = (cElevation - pElevation) / (Math.Sqrt(Math.Pow(cPoint.X - point1.X, 2) + Math.Pow(cPoint.Y - point1.Y, 2)) * p_linearFactor); //Convert to output units
+                    double preSlope = (cElevation - pElevation) / (Math.Sqrt(Math.Pow(cPoint.X - pPoint.X, 2) + Math.Pow(cPoint.Y - pPoint.Y, 2)) * p_linearFactor); //Convert to output units
                     double postSlope = (nElevation - cElevation) / (Math.Sqrt(Math.Pow(cPoint.X - nPoint.X, 2) + Math.Pow(cPoint.Y - nPoint.Y, 2)) * p_linearFactor);//Convert to output units
                     double SlopeChange = Math.Abs(preSlope - postSlope);
                     // A point is also kept when it lies more than 100 output units from the last
                     // kept point, so long, even stretches still get intermediate points.
                     if (SlopeChange >= slopebreak || cSlopeDistance > 100) //No limit on straight distance, so 100 foot legs are possible
                     {
-                        point3 = new TerrainPoint(cPoint, cElevation, point2, p_linearFactor, ptNumber);
-                        list.Add(point3);
-                        point2 = point3;
+                        newTP = new TerrainPoint(cPoint, cElevation, prevTP, p_linearFactor, ptNumber);
+                        list.Add(newTP);
+                        prevTP = newTP;
                     }
                 }
                 IPoint lastPoint = points[points.Count - 1];
-                point3 = new TerrainPoint(lastPoint, RasterValue(lastPoint), point2, p_linearFactor, points.Count - 1);
-                list.Add(point3);
+                newTP = new TerrainPoint(lastPoint, RasterValue(lastPoint), prevTP, p_linearFactor, points.Count - 1);
+                list.Add(newTP);
                 // The check runs after the list is built, so a threshold above 1 fails even if
                 // this pass would have given a usable list.
                 if(slopebreak > 1)
