@@ -124,12 +124,12 @@ namespace SkylineXLGIS
                 if (layer is IFeatureLayer)
                 {
                     featureLayers.Add((IFeatureLayer)layer);
-                    featureNames.Add(((IFeatureLayer)layer).Name);
+                    featureNames.Add(layer.Name);
                 }
                 else if (layer is IRasterLayer)
                 {
                     rasterLayers.Add((IRasterLayer)layer);
-                    rasterNames.Add(((IRasterLayer)layer).Name);
+                    rasterNames.Add(layer.Name);
                 }
             }
         }
@@ -311,8 +311,7 @@ namespace SkylineXLGIS
                 prevTP.SlopeDistance = 0;
                 prevTP.X = startPoint.X;
                 prevTP.Y = startPoint.Y;
-                double elevation = RasterValue(startPoint);
-                startht = elevation;
+                startht = RasterValue(startPoint);
                 prevTP.Elevation = startht;
                 TerrainPoint newTP = new TerrainPoint();
 
@@ -351,8 +350,7 @@ namespace SkylineXLGIS
                 prevTP.SlopeDistance = 0;
                 prevTP.X = pPoint.X;
                 prevTP.Y = pPoint.Y;
-                double elevation = RasterValue(pPoint);
-                startht = elevation;
+                startht = RasterValue(pPoint);
                 prevTP.Elevation = startht;
                 TerrainPoint newTP = new TerrainPoint();
 
@@ -494,11 +492,10 @@ namespace SkylineXLGIS
             excelapp.WindowState = Excel.XlWindowState.xlMinimized;
 
             object missing = System.Type.Missing;
-            bool flag = false;
 
             // The third argument is ReadOnly set to false, so the template opens for editing;
             // saves go through SaveAs to a new path.
-            Excel.Workbook wb = excelapp.Workbooks.Open(file, missing,flag, missing, missing, missing, missing, missing, missing, missing, missing,
+            Excel.Workbook wb = excelapp.Workbooks.Open(file, missing,false, missing, missing, missing, missing, missing, missing, missing, missing,
             missing, missing, missing, missing);
             return wb;
         }

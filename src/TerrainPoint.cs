@@ -50,9 +50,7 @@ namespace SkylineXLGIS
         /// </summary>
         public double Horizontal(IPoint headspar)
         {
-            double distance = 0;
-            distance = Math.Sqrt(Math.Pow(headspar.X - X, 2) + Math.Pow(headspar.Y - Y, 2));
-            return distance;
+            return Math.Sqrt(Math.Pow(headspar.X - X, 2) + Math.Pow(headspar.Y - Y, 2));
         }
 
         public int SpanLocation { get; set; }
